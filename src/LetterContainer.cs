@@ -175,3 +175,9 @@ public class LetterContainer : MonoBehaviour
         return false;
     }
 }
+
+public struct KeywordData
+{
+    public string word;
+    public int score;
+}

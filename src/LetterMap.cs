@@ -9,3 +9,10 @@ public class LetterMap : ScriptableObject
     /// </summary>
     public List<LetterData> letters;
 }
+
+[System.Serializable]
+public struct LetterData
+{
+    public string letter;
+    public int value;
+}

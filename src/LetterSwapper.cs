@@ -337,3 +337,11 @@ public class LetterSwapper : MonoBehaviour
         availableSet.ResetShuffle();
     }
 }
+
+[Serializable]
+public class HistoryState
+{
+    public Section section;
+    public string availableLetters;
+    public string wordInput;
+}

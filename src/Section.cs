@@ -19,3 +19,12 @@ public class Section : ScriptableObject
     /// </summary>
     public List<SectionTransitionData> transitions;
 }
+
+[System.Serializable]
+public class SectionTransitionData
+{
+    public string keyword;
+    public Section section;
+    public string newLetters;
+    public string deletedLetters;
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace Utils
+{
+    public static class ListExtension
+    {
+        /// <summary>
+        /// Shuffles the list in place (Fisher-Yates) with Unity's Random.
+        /// </summary>
+        public static void Shuffle<T>(this IList<T> list)
+        {
+            for (int i = list.Count - 1; i > 0; --i)
+            {
+                int j = UnityEngine.Random.Range(0, i + 1);
+                T swap = list[i];
+                list[i] = list[j];
+                list[j] = swap;
+            }
+        }
+    }
+}
