@@ -134,7 +134,8 @@ public class Game
         achievements.achievementList.achievements.Add(Mapping("castaway", "Castaway", "Swam to the island.", true));
         achievements.achievementList.achievements.Add(Mapping("home", "Homebody", "Came home.", false));
         achievements.rendererTemplate = entry;
-        achievements.popUpRendererTemplate = entry;
+        achievements.popUpRendererTemplate = UnityEngine.Object.Instantiate(entry.gameObject, prefabs.transform).GetComponent<AchievementRenderer>();
+        achievements.popUpRendererTemplate.gameObject.name = "PopUp";
         achievements.popUpContainer = popUps;
         achievements.achievementContainer = entries;
         achievements.achievementView = view.transform;

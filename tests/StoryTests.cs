@@ -136,6 +136,12 @@ public class StoryTests
         Assert.Equal("ABORTW", string.Concat(Tray(game).OrderBy(c => c)));
         game.Command("space");
         Assert.StartsWith("ROW", Tray(game));
+
+        Random.InitState(1);
+        game = Play("space,space,space,space,row,Return");
+        game.swapper.availableSet.hintCurve = new AnimationCurve(new Keyframe(4f, 0f), new Keyframe(5f, 1f));
+        game.Command("space");
+        Assert.False(Tray(game).StartsWith("WEST"));
     }
 
     [Fact]
