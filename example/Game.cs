@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Stubs;
@@ -68,7 +67,7 @@ public class Game
         cover.image = coverObject.AddComponent<Image>();
         cover.scroller = storyScroller;
         cover.opacityCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
-        cover.heightRange = new Vector2(0f, 600f);
+        cover.heightRange = new Vector2(0f, 4000f);
         var titleObject = Node("Title", null);
         var titleSet = titleObject.AddComponent<InitialLetterSet>();
         titleSet.initialText = "WORDS";
@@ -166,6 +165,7 @@ public class Game
         KeyCode key;
         if (words.Length == 0)
         {
+            // An empty line only runs the frame below.
         }
         else if (words[0] == "click")
         {
