@@ -147,10 +147,13 @@ namespace Stubs
                 var part = text == null ? "image" : text.font ? string.Format("{0} {{{1}}}", text.text, text.font.name) : text.text;
                 parts.Add(graphic.color.a < 1f ? string.Format("{0} (alpha {1:0.00})", part, graphic.color.a) : part);
             }
-            foreach (var child in whole ? Children(transform) : new List<Transform>())
+            if (whole)
             {
-                var part = Describe(child, true);
-                parts.Add(Children(child).Count > 0 ? "[" + part + "]" : part);
+                foreach (var child in Children(transform))
+                {
+                    var part = Describe(child, true);
+                    parts.Add(Children(child).Count > 0 ? "[" + part + "]" : part);
+                }
             }
             return string.Join(" ", parts.Where(p => p != ""));
         }
