@@ -50,7 +50,7 @@ public class AchievementTracker : MonoBehaviour
             return;
         }
 
-        foreach (var achievement in achievementContainer.GetComponentsInChildren<AchievementRenderer>())
+        foreach (var achievement in achievementContainer.GetComponentsInChildren<AchievementRenderer>(true))
         {
             if (achievement.achievement.key != key)
             {

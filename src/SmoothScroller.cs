@@ -96,9 +96,14 @@ public class SmoothScroller : MonoBehaviour, IPointerEnterHandler, IPointerExitH
 
     public void Scroll(float amount)
     {
-        // Builds on the previous target, so repeated presses add up. Example: content 10000,
-        // viewport 500 and reference 10 give a factor of 2, so an arrow press (0.2) moves the
-        // target by 0.1.
+        // Builds on the previous target, so repeated presses add up, unless the view was moved
+        // since the last scroll step (a drag); then it builds on where the view is. Example:
+        // content 10000, viewport 500 and reference 10 give a factor of 2, so an arrow press (0.2)
+        // moves the target by 0.1.
+        if (scrollRect.verticalNormalizedPosition != expectedScrollPosition)
+        {
+            targetScrollPosition = expectedScrollPosition = scrollRect.verticalNormalizedPosition;
+        }
         targetScrollPosition = Mathf.Clamp01(targetScrollPosition + amount / GetContentSizeFactor());
         minScrollEndTime = Time.time + minScrollTime;
         scroll = true;

@@ -10,7 +10,9 @@ public class WordTracker : MonoBehaviour, ISerializationCallbackReceiver
     /// </summary>
     public HashSet<string> usedWords;
     public HashSet<string> dictionary;
+    [SerializeField]
     private List<string> _usedWordsList;
+    [SerializeField]
     private List<string> _dictionaryList;
     public int score;
     public TMPro.TextMeshProUGUI scoreText;

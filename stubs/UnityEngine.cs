@@ -162,14 +162,15 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// This object always, then its children depth-first, skipping inactive ones with all below them.
+        /// This object always, then its children depth-first; unless includeInactive, a child that is
+        /// not active in the hierarchy is skipped with all below it.
         /// </summary>
-        public T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var found = components.OfType<T>().ToList();
-            foreach (var child in transform.children.Where(c => c.gameObject.activeSelf))
+            foreach (var child in transform.children.Where(c => includeInactive || c.gameObject.activeInHierarchy))
             {
-                found.AddRange(child.gameObject.GetComponentsInChildren<T>());
+                found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
             }
             return found.ToArray();
         }
@@ -190,9 +191,9 @@ namespace UnityEngine
             return gameObject.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>()
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
-            return gameObject.GetComponentsInChildren<T>();
+            return gameObject.GetComponentsInChildren<T>(includeInactive);
         }
     }
 
@@ -288,6 +289,10 @@ namespace UnityEngine
     }
 
     public class ExecuteInEditModeAttribute : Attribute
+    {
+    }
+
+    public class SerializeField : Attribute
     {
     }
 

@@ -9,14 +9,14 @@ public class ViewTests
 {
     static AchievementRenderer Entry(Game game, string key)
     {
-        return game.achievements.achievementContainer.GetComponentsInChildren<AchievementRenderer>().First(r => r.achievement.key == key);
+        return game.achievements.achievementContainer.GetComponentsInChildren<AchievementRenderer>(true).First(r => r.achievement.key == key);
     }
 
     [Fact]
     public void UnlockRaisesOnePopUpOnTime()
     {
         var game = new Game();
-        Assert.Equal(2, game.achievements.achievementContainer.GetComponentsInChildren<AchievementRenderer>().Length);
+        Assert.Equal(2, game.achievements.achievementContainer.GetComponentsInChildren<AchievementRenderer>(true).Length);
         Assert.False(game.achievements.achievementView.gameObject.activeSelf);
         game.Command("row");
         game.Command("Return");
@@ -51,7 +51,7 @@ public class ViewTests
         game.Command("Return");
         Console.SetError(console);
         Assert.Equal("No achievement for lost", error.ToString().Trim());
-        Assert.DoesNotContain(game.achievements.achievementContainer.GetComponentsInChildren<AchievementRenderer>(), r => r.unlocked);
+        Assert.DoesNotContain(game.achievements.achievementContainer.GetComponentsInChildren<AchievementRenderer>(true), r => r.unlocked);
     }
 
     [Fact]
@@ -97,6 +97,9 @@ public class ViewTests
         game.storyScroller.OnPointerExit(null);
         Host.Send(new UnityEngine.Event { type = UnityEngine.EventType.ScrollWheel, delta = new Vector2(0f, 2f) });
         Assert.Equal(0.5f, game.storyScroller.targetScrollPosition, 4);
+        scrollRect.verticalNormalizedPosition = 1f;
+        game.Command("DownArrow");
+        Assert.Equal(0.9f, game.storyScroller.targetScrollPosition, 4);
     }
 
     [Fact]
