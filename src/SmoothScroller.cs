@@ -40,21 +40,21 @@ public class SmoothScroller : MonoBehaviour, IPointerEnterHandler, IPointerExitH
         var e = Event.current;
         if(e.type == EventType.KeyDown && enableKeyboard)
         {
-            if((int) e.keyCode == (int) KeyCode.UpArrow)
+            if(e.keyCode == KeyCode.UpArrow)
             {
                 Scroll(arrowScrollSensitivity);
             }
-            else if ((int)e.keyCode == (int)KeyCode.DownArrow)
+            else if (e.keyCode == KeyCode.DownArrow)
             {
                 Scroll(-arrowScrollSensitivity);
             }
 
-            if((int) e.keyCode == (int) KeyCode.PageUp)
+            if(e.keyCode == KeyCode.PageUp)
             {
                 Scroll(pageScrollSensitivity);
                 return;
             }
-            if ((int)e.keyCode == (int)KeyCode.PageDown)
+            if (e.keyCode == KeyCode.PageDown)
             {
                 Scroll(-pageScrollSensitivity);
                 return;
