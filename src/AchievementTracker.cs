@@ -50,25 +50,25 @@ public class AchievementTracker : MonoBehaviour
             return;
         }
 
-        foreach (var achievement in achievementContainer.GetComponentsInChildren<AchievementRenderer>(true))
+        foreach (var renderer in achievementContainer.GetComponentsInChildren<AchievementRenderer>(true))
         {
-            if (achievement.achievement.key != key)
+            if (renderer.achievement.key != key)
             {
                 continue;
             }
-            if(!achievement.achievement.enabled)
+            if(!renderer.achievement.enabled)
             {
                 continue;
             }
             // An already unlocked entry ends the scan, so repeated unlocks raise no further
             // pop-ups.
-            if (!achievement.Unlock())
+            if (!renderer.Unlock())
             {
                 return;
             }
 
             //generate popup
-            StartCoroutine(PopUpAchievement(achievement.achievement));
+            StartCoroutine(PopUpAchievement(renderer.achievement));
         }
     }
 
@@ -78,11 +78,11 @@ public class AchievementTracker : MonoBehaviour
     public IEnumerator PopUpAchievement(AchievementMapping mapping)
     {
         yield return new WaitForSeconds(popUpDelay);
-        var a = Instantiate(popUpRendererTemplate.gameObject, popUpContainer).GetComponent<AchievementRenderer>();
-        a.achievement = mapping;
-        a.unlocked = true;
-        a.Render();
-        Destroy(a.gameObject, popUpDuration);
+        var popUp = Instantiate(popUpRendererTemplate.gameObject, popUpContainer).GetComponent<AchievementRenderer>();
+        popUp.achievement = mapping;
+        popUp.unlocked = true;
+        popUp.Render();
+        Destroy(popUp.gameObject, popUpDuration);
     }
 
     public void Show()
